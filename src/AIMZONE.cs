@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// The numeric values follow declaration order.
+/// </summary>
+public enum AIMZONE : byte
+{
+    LOW, MID, HIGH
+}

@@ -1,0 +1,29 @@
+using UnityEngine;
+using System;
+using UnityEngine.UI;
+
+public class TextDate : MonoBehaviour 
+{
+	private Text cachedText;
+	private DateTime date;
+
+	void Start () 
+	{
+		Game.AddListener(gameObject);
+
+		cachedText = GetComponent<Text>();
+		// The parse depends on the current culture's date order.
+		date = DateTime.Parse("08/01/1946");
+
+		Tick();
+	}
+	
+	private void Tick()
+	{
+		// Start calls Tick once, so the first date shown is a day after the parsed one, and each
+		// game tick adds a day.
+		date = date.AddDays(1);
+
+		cachedText.text = date.ToString("dd.MM.yyyy");
+	}
+}
