@@ -109,7 +109,7 @@ public class CombatSimulator : MonoBehaviour {
 		if (weaponAspect == ASPECT.BEST) weaponAspect = attacker.equippedWeapon.getBestAspect();
 
 		// Get bodypart struck
-		byte table100roll = (byte)Chance.rolld100(modifier:0);
+		byte table100roll = (byte)Chance.rolld100(offset:0);
 		byte[] hittable = COMBAT_TABLE.MIDAIM;
 		if (lastAimZone == AIMZONE.LOW) hittable = COMBAT_TABLE.LOWAIM;
 		if (lastAimZone == AIMZONE.HIGH) hittable = COMBAT_TABLE.HIGHAIM;
@@ -127,7 +127,7 @@ public class CombatSimulator : MonoBehaviour {
 
 		// bodyPart is reused here as a plain loop counter.
 		for (bodyPart = 0; bodyPart < impactLevel; bodyPart++)
-			baseDamage += Chance.rolld6(modifier:0); // one d6 per impact level
+			baseDamage += Chance.rolld6(offset:0); // one d6 per impact level
 		// Subtract armor protection
 		baseDamage -= getTotalArmorAgainst(defender, weaponAspect, hitBodypart);
 
