@@ -73,12 +73,12 @@ public class DumbAI : AIController {
     }
 
     /// <summary>
-    /// Maps a one-cell offset to a facing. Positive dx faces West and positive dy faces North, and
-    /// a zero offset keeps the current facing.
+    /// Faces the neighbouring cell towards the point (it may be two cells away). Positive dx faces
+    /// West and positive dy faces North, and a zero offset keeps the current facing.
     /// </summary>
     void RotateTowardsPoint(Point2d p) {
-        int dx = p.x - unit.x;
-        int dy = p.y - unit.y;
+        int dx = System.Math.Sign(p.x - unit.x);
+        int dy = System.Math.Sign(p.y - unit.y);
         if (dx == -1 && dy == -1) {
             unit.direction = DIRECTION.SouthEast;
         } else if (dx == -1 && dy == 1) {

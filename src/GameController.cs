@@ -32,6 +32,7 @@ public class GameController : MonoBehaviour {
 	}
 
 	public static void GameOver() {
+		state = GAME_STATE.InMenu;
 		GameMenu.GameOver();
 	}
 
@@ -117,6 +118,11 @@ public class GameController : MonoBehaviour {
 	private static void PerformActualAttack() {
 		GameMenu.QueryTurnOff();
 		CombatSimulator.meleeAttack(attacker, defender, currentDefense, currentAim, currentAspect);
+		// The hero's death ends play until the restart.
+		if (state == GAME_STATE.InMenu)
+			return;
+		// A move granted out of order in this exchange (the tables' DTA, a fall) is taken first.
+		bool granted = state == GAME_STATE.AiOutOfOrder && !outOfOrder.unconscious && Map.map.units.Contains(outOfOrder);
 
 		if (attacker.isPlayer ()) {
 			// After a bonus out-of-order action the player keeps control (Movement); otherwise
@@ -139,6 +145,8 @@ public class GameController : MonoBehaviour {
 				state = GAME_STATE.Movement;
 			}
 		}
+		if (granted)
+			state = GAME_STATE.AiOutOfOrder;
 	}
 
 	private static bool isAllAIMoved() {

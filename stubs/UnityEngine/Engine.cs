@@ -29,20 +29,21 @@ namespace UnityEngine
             CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         }
 
+        static Dictionary<FieldInfo, object> loaded;
+
         // A new play session, as entering play mode reloads the scripts: the scene is emptied and the
-        // static fields of the scripts' classes are set again as at load.
+        // static fields of the scripts' classes get back the values they had at the first reset.
         public static void Reset(Assembly scripts)
         {
             objects.Clear(); components.Clear(); pendingDestroy.Clear(); routines.Clear(); shown.Clear();
             Input.down.Clear();
             Time.time = 0f;
-            foreach (Type t in scripts.GetTypes().Where(t => !t.ContainsGenericParameters))
-            {
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!f.IsLiteral && !f.IsInitOnly)
-                        f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-                t.TypeInitializer?.Invoke(null, null);
-            }
+            if (loaded == null)
+                loaded = scripts.GetTypes().Where(t => !t.ContainsGenericParameters)
+                    .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    .Where(f => !f.IsLiteral && !f.IsInitOnly).ToDictionary(f => f, f => f.GetValue(null));
+            foreach (var field in loaded)
+                field.Key.SetValue(null, field.Value);
         }
 
         internal static void Awake(MonoBehaviour b)
@@ -192,9 +193,9 @@ namespace UnityEngine
                 Wait(seconds);
             else if (words[0] == "click" && words.Length >= 2)
                 Click(words[1], words.Length > 2 && int.TryParse(words[2], out int n) ? n : 1);
-            else if (Enum.TryParse(words[0], out KeyCode key) && Enum.IsDefined(key))
+            else if (Enum.IsDefined(typeof(KeyCode), words[0]))
             {
-                Input.down.Add(key);
+                Input.down.Add(Enum.Parse<KeyCode>(words[0]));
                 Frame();
                 Input.down.Clear();
                 Wait(0.2f);
@@ -224,7 +225,7 @@ namespace UnityEngine
             }
         }
 
-        // Texts whose content changed (or all, for show), and sprites that moved, showed or hid.
+        // Texts and sliders whose content changed (or all, for show), and sprites that moved, showed or hid.
         static void Print(bool all)
         {
             var now = new Dictionary<Component, string>();
@@ -232,9 +233,11 @@ namespace UnityEngine
                 now[t] = Plain(t.text ?? "");
             foreach (SpriteRenderer s in OnScreen<SpriteRenderer>().Where(s => s.color.a > 0f))
                 now[s] = s.transform.position.ToString();
+            foreach (Slider s in OnScreen<Slider>())
+                now[s] = Mathf.FloorToInt(s.value * 100f) + "%";
             foreach (var pair in now)
                 if (all || !shown.TryGetValue(pair.Key, out string before) || before != pair.Value)
-                    Out.WriteLine((pair.Key is Text ? "" : "sprite ") + pair.Key.name + ": " + pair.Value);
+                    Out.WriteLine((pair.Key is SpriteRenderer ? "sprite " : "") + pair.Key.name + ": " + pair.Value);
             foreach (Component gone in shown.Keys.Where(c => !now.ContainsKey(c) && c is SpriteRenderer))
                 Out.WriteLine("sprite " + gone.name + (gone.destroyed ? ": gone" : ": hidden"));
             shown = now;
