@@ -61,7 +61,7 @@ public class Game : MonoBehaviour
 		
 		if (listeners != null) 
 		{
-            foreach (GameObject listener in listeners)
+            foreach (GameObject listener in listeners.ToArray())
             {
 				// Each listener needs a method named Tick; SendMessage finds it by name, even when
 				// private.

@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
+using static SceneParts;
 
 /// <summary>
 /// The dungeon's scene, built in code as the scene file would build it, then played from the console
-/// (see the README). An optional first argument seeds the random numbers.
+/// (see the README).
 /// </summary>
 public static class DungeonScene
 {
@@ -14,10 +14,7 @@ public static class DungeonScene
 
     public static void Main(string[] args)
     {
-        if (args.Length > 0)
-            UnityEngine.Random.InitState(int.Parse(args[0]));
-        Build();
-        Engine.Run(Console.In);
+        Play(args, Build);
     }
 
     public static void Build()
@@ -48,7 +45,7 @@ public static class DungeonScene
         heroObject.SetActive(true);
 
         Map map = new GameObject("Map").AddComponent<Map>();
-        map.level = new TextAsset(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Level.txt")));
+        map.level = Asset("Level.txt");
         map.enemy = goblin;
         map.items = new Item[] { club, sword, spear, shield, mail, heal, strength };
         new GameObject("GameController").AddComponent<GameController>();
@@ -110,31 +107,6 @@ public static class DungeonScene
         var go = new GameObject(name);
         go.transform.SetParent(parent, false);
         return go;
-    }
-
-    static GameObject Ui(string name, Transform parent)
-    {
-        var go = new GameObject(name, typeof(RectTransform));
-        go.transform.SetParent(parent, false);
-        return go;
-    }
-
-    static Text Label(string name, Transform parent, string text)
-    {
-        Text t = Ui(name, parent).AddComponent<Text>();
-        t.text = text;
-        return t;
-    }
-
-    // A button with a label named as the button, so that show tells what to click.
-    static Button Press(string name, Transform parent, string label, Action onClick)
-    {
-        GameObject go = Ui(name, parent);
-        go.AddComponent<Image>();
-        Button b = go.AddComponent<Button>();
-        b.onClick.AddListener(onClick);
-        Label(name, go.transform, label);
-        return b;
     }
 
     static GameObject Panel(string name, Transform parent, string caption)
