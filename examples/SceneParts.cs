@@ -17,6 +17,14 @@ static class SceneParts
         Engine.Run(Console.In);
     }
 
+    // Prefabs lie under an inactive object: they get no Awake, Start or Update, and their copies are active.
+    public static Transform Prefabs()
+    {
+        var holder = new GameObject("Prefabs");
+        holder.SetActive(false);
+        return holder.transform;
+    }
+
     public static TextAsset Asset(string file)
     {
         return new TextAsset(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, file)));

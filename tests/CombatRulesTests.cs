@@ -7,20 +7,11 @@ using Xunit;
 /// <summary>
 /// The rules the dungeon's fights rest on, tried on the example scene's hero, goblins and items.
 /// </summary>
-public class CombatRulesTests
+public partial class DungeonTests
 {
-    static Unit Hero { get { return PlayerController.self.unit; } }
-    static Unit Goblin { get { return Map.map.units.First(u => !u.isPlayer()); } }
-
     static T Prefab<T>(string name) where T : Item
     {
         return Map.map.items.OfType<T>().First(i => i.game_name == name);
-    }
-
-    static void Play()
-    {
-        Scene.Start(DungeonScene.Build);
-        Scene.Do("click StartGameFFS");
     }
 
     static object Call(string method, params object[] args)

@@ -6,7 +6,7 @@ using Xunit;
 /// The dungeon's jobs, played through its example scene. The hero starts on (8, 4) facing West (x+1);
 /// the goblins start on (13, 4), in sight, and on (3, 8), behind him.
 /// </summary>
-public class DungeonTests
+public partial class DungeonTests
 {
     static Unit Hero { get { return PlayerController.self.unit; } }
     static Unit Goblin { get { return Map.map.units.First(u => !u.isPlayer()); } }

@@ -19,9 +19,7 @@ public static class DungeonScene
 
     public static void Build()
     {
-        var holder = new GameObject("Prefabs");
-        holder.SetActive(false);
-        prefabs = holder.transform;
+        prefabs = Prefabs();
 
         Weapon fists = Item<Weapon>("кулаки", 0f, w => Arm(w, "кулаков", WEAPON_TYPE.UNARMED, 1, -1, -1));
         Weapon club = Item<Weapon>("дубина", 3f, w => Arm(w, "дубины", WEAPON_TYPE.CLUB, 3, -1, -1));

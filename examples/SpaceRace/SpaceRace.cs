@@ -20,9 +20,7 @@ public static class SpaceRaceScene
     // needs the stocks, speed buttons, catalogues and story already started.
     public static void Build()
     {
-        var holder = new GameObject("Prefabs");
-        holder.SetActive(false);
-        prefabs = holder.transform;
+        prefabs = Prefabs();
 
         new GameObject("Game").AddComponent<Game>();
         string[] speedLabels = { "Пауза", "x1", "x5", "x25" };
