@@ -16,6 +16,7 @@ public class Map : MonoBehaviour {
     public Item[] items;
     public List<Unit> units = new List<Unit>();
 
+    // The level's rows from the bottom, so that rows[y][x] is the cell.
     string[] rows;
     List<Loot> loot = new List<Loot>();
 
@@ -30,6 +31,7 @@ public class Map : MonoBehaviour {
 
     void Start()
     {
+        rows = level.text.Split('\n').Select(r => r.TrimEnd('\r')).Where(r => r.Length > 0).Reverse().ToArray();
         Restart();
     }
 
@@ -39,7 +41,6 @@ public class Map : MonoBehaviour {
     /// </summary>
     public static void Restart()
     {
-        map.rows = map.level.text.Split('\n').Select(r => r.TrimEnd('\r')).Where(r => r.Length > 0).ToArray();
         foreach (Unit u in map.units)
             if (!u.isPlayer())
                 Destroy(u.gameObject);
@@ -55,9 +56,9 @@ public class Map : MonoBehaviour {
         hero.unconscious = false;
         map.units.Add(hero);
         for (int y = 0; y < map.rows.Length; y++)
-            for (int x = 0; x < map.rows[map.rows.Length - 1 - y].Length; x++)
+            for (int x = 0; x < map.rows[y].Length; x++)
             {
-                char cell = map.rows[map.rows.Length - 1 - y][x];
+                char cell = map.rows[y][x];
                 if (cell == '@')
                     map.Place(hero, x, y);
                 if (cell == 'E')
@@ -81,8 +82,7 @@ public class Map : MonoBehaviour {
 
     public static bool IsPassable(int x, int y)
     {
-        return y >= 0 && y < map.rows.Length && x >= 0 && x < map.rows[map.rows.Length - 1 - y].Length
-            && map.rows[map.rows.Length - 1 - y][x] != '#';
+        return y >= 0 && y < map.rows.Length && x >= 0 && x < map.rows[y].Length && map.rows[y][x] != '#';
     }
 
     public static bool HasUnit(int x, int y)
