@@ -109,8 +109,8 @@ public class Buildings : MonoBehaviour
 		TextReader tr = new StringReader(asset.text);
 		XmlTextReader reader = new XmlTextReader(tr);
 		Building building = new Building();
-		// id_count is static and never reset, so a second Start would continue numbering instead
-		// of starting at 0.
+		// id_count is static, so a second Start (a reloaded scene) numbers from 0 again.
+		id_count = 0;
 		building.id = id_count;
 		default_buildings = new List<Building>();
 

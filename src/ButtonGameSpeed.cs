@@ -25,6 +25,11 @@ public class ButtonGameSpeed : MonoBehaviour {
 		Refresh();
 	}
 
+	private void OnDestroy()
+	{
+		cachedButtons.Remove(this);
+	}
+
 	public void OnClick()
 	{
 		current_value = value;

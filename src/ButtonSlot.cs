@@ -18,9 +18,14 @@ public class ButtonSlot : MonoBehaviour
 		cachedBack = GetComponentsInChildren<Image>()[0];
 		cachedImage = GetComponentsInChildren<Image>()[1];
 		// Slot numbers come from creation order through a static counter, so slot buttons must be
-		// created in the same order as a city's slots and only once.
+		// created in the same order as a city's slots; the counter starts again with the next scene.
 		slot_id = id_count;
 		id_count ++;
+	}
+
+	private void OnDestroy()
+	{
+		id_count = 0;
 	}
 
 	public void Update()

@@ -45,6 +45,12 @@ public class Game : MonoBehaviour
 		}
 	}
 
+	// The listeners go with the scene; the next scene's objects add themselves again.
+	private void OnDestroy()
+	{
+		listeners = null;
+	}
+
     public static void AddListener(GameObject _listener)
     {
         if (listeners == null) listeners = new List<GameObject>();

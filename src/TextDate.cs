@@ -12,8 +12,7 @@ public class TextDate : MonoBehaviour
 		Game.AddListener(gameObject);
 
 		cachedText = GetComponent<Text>();
-		// The parse depends on the current culture's date order.
-		date = DateTime.Parse("08/01/1946");
+		date = DateTime.Parse("08/01/1946", System.Globalization.CultureInfo.InvariantCulture);
 
 		Tick();
 	}

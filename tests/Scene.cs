@@ -16,6 +16,13 @@ static class Scene
     {
         Engine.Reset(typeof(Unit).Assembly);
         UnityEngine.Random.InitState(seed);
+        return Load(build);
+    }
+
+    // The scene loaded again in the same play session: its objects go, the static fields stay.
+    public static string Load(Action build)
+    {
+        Engine.Unload();
         Engine.Out = output = new StringWriter();
         build();
         Engine.Run(new StringReader(""));

@@ -69,6 +69,14 @@ public class SpaceRaceTests
         Assert.Equal(0, ButtonGameSpeed.current_value);
         Assert.Contains("? ButtonSpeed0 is disabled", Scene.Do("click ButtonSpeed0"));
         Assert.DoesNotContain("Date", Scene.Do("wait 3"));
+
+        // Loaded again, the scene numbers its buildings and slots from 0 and ticks only its own objects.
+        Scene.Do("click " + city.name, "click ButtonSlot 16", "click ButtonSpeed1");
+        Assert.Contains("Date: 02.08.1946", Scene.Load(SpaceRaceScene.Build));
+        Assert.Equal(Enumerable.Range(0, Buildings.instance.default_buildings.Count), Buildings.instance.default_buildings.Select(b => b.id));
+        city = Assert.Single(Cities());
+        Assert.Contains("BuildingName: " + city.slots[15].name, Open(city, 15));
+        Assert.Contains("Date: 03.08.1946", Scene.Do("click ButtonSpeed1", "wait 2"));
     }
 
     [Fact]

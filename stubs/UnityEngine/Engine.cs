@@ -35,7 +35,7 @@ namespace UnityEngine
         // static fields of the scripts' classes get back the values they had at the first reset.
         public static void Reset(Assembly scripts)
         {
-            objects.Clear(); components.Clear(); pendingDestroy.Clear(); routines.Clear(); shown.Clear();
+            Unload();
             Input.down.Clear();
             Time.time = 0f;
             if (loaded == null)
@@ -44,6 +44,14 @@ namespace UnityEngine
                     .Where(f => !f.IsLiteral && !f.IsInitOnly).ToDictionary(f => f, f => f.GetValue(null));
             foreach (var field in loaded)
                 field.Key.SetValue(null, field.Value);
+        }
+
+        // The scene's end, as another scene loads: every object is destroyed; the static fields stay.
+        public static void Unload()
+        {
+            foreach (GameObject go in objects.ToList())
+                Remove(go);
+            pendingDestroy.Clear(); routines.Clear(); shown.Clear();
         }
 
         internal static void Awake(MonoBehaviour b)
@@ -121,6 +129,7 @@ namespace UnityEngine
                 {
                     c.destroyed = true;
                     components.Remove(c);
+                    Ended(c);
                 }
                 objects.Remove(go);
             }
@@ -128,7 +137,15 @@ namespace UnityEngine
             {
                 c.owner.components.Remove(c);
                 components.Remove(c);
+                Ended(c);
             }
+        }
+
+        // OnDestroy, for a component whose object was once active.
+        static void Ended(Component c)
+        {
+            if (c is MonoBehaviour b && b.awoken)
+                Call(b, "OnDestroy");
         }
 
         internal class Routine

@@ -71,6 +71,8 @@ namespace UnityEngine
 
         public void SendMessage(string methodName)
         {
+            if (destroyed)
+                throw new MissingReferenceException(name);
             foreach (Component c in components.ToList())
                 Engine.Call(c, methodName);
         }

@@ -96,6 +96,12 @@ namespace UnityEngine
         public static void Log(object message) { Engine.Out.WriteLine(message); }
     }
 
+    // Thrown on the use of an object that has been destroyed.
+    public class MissingReferenceException : Exception
+    {
+        public MissingReferenceException(string name) : base("The object " + name + " has been destroyed.") { }
+    }
+
     public class TextAsset : Object
     {
         public TextAsset(string text) { this.text = text; }

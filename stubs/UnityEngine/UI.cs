@@ -28,8 +28,15 @@ namespace UnityEngine.UI
 
     public class Selectable : Behaviour
     {
-        public bool interactable = true;
+        bool isInteractable = true;
         public ColorBlock colors;
+
+        // A destroyed control can't be changed.
+        public bool interactable
+        {
+            get { return isInteractable; }
+            set { if (destroyed) throw new MissingReferenceException(name); isInteractable = value; }
+        }
     }
 
     public class Slider : Selectable
