@@ -86,7 +86,7 @@ public class CombatSimulator : MonoBehaviour {
 	}
 
 	public static void deliverDamage(Unit damaged, INJ injury) {
-		if (INJ.G5A == injury) {
+		if (INJ.NO == injury) {
 			BattleLog.Log("Удар был поглощен броней.", "green", true);
 			return;
 		}
@@ -132,10 +132,10 @@ public class CombatSimulator : MonoBehaviour {
 		baseDamage -= getTotalArmorAgainst(defender, weaponAspect, hitBodypart);
 
 		CombatLogger.logWounds (defender, hitBodypart, weaponAspect);
-		INJ inflictedInjury = INJ.G5A; // By default the strike is absorbed by armor
+		INJ inflictedInjury = INJ.NO; // By default the strike is absorbed by armor
 		if (baseDamage > 0) {
 			// Damage left after armour is grouped into bands of four and capped at column 4.
-			// Example: 1-4 gives 0, 5-8 gives 1, 17 or more gives 4. Zero or less stays G5A,
+			// Example: 1-4 gives 0, 5-8 gives 1, 17 or more gives 4. Zero or less stays NO,
 			// meaning absorbed.
 			baseDamage = Mathf.Min(((baseDamage-1)/4),4);
 			// Get Injury from two-dimensional array INJ[hit location][base damage]

@@ -55,6 +55,8 @@ public class GameController : MonoBehaviour {
 		// unchanged.
 		if(state!=GAME_STATE.AiOutOfOrder)
 			_attacker.lastMove = turn;
+		// Saved for PerformActualAttack, which tells an out-of-order attack by it.
+		savedState = state;
 		state = GAME_STATE.AttackAspectQuery;
 
 		attacker = _attacker;
@@ -127,7 +129,7 @@ public class GameController : MonoBehaviour {
 		if (attacker.isPlayer ()) {
 			// After a bonus out-of-order action the player keeps control (Movement); otherwise
 			// control passes to the AI.
-			if (state != GAME_STATE.AiOutOfOrder)
+			if (state != GAME_STATE.AiOutOfOrder && savedState != GAME_STATE.AiOutOfOrder)
 				state = GAME_STATE.AIMove;
 			else
 				state = GAME_STATE.Movement;

@@ -54,6 +54,8 @@ public class StatsScreen : MonoBehaviour {
         GameController.state = GAME_STATE.InMenu;
         instance.skillPoints = instance.maxSkillPoints;
         instance.statPoints = instance.maxStatPoints;
+        instance.skillPointsText.text = instance.skillPoints.ToString();
+        instance.statsPointsText.text = instance.statPoints.ToString();
         Show();
     }
 

@@ -5,14 +5,14 @@ public enum ROLL_RESULTS : byte{
     CF, MF, MS, CS
 }
 /// <summary>
-/// G5A = 23 and K4 = 16 are set by hand. The entries after K4 continue from 17, which keeps all
-/// values distinct and leaves NO at 24.
+/// G5A = 23, K4 = 16 and NO = 24 are set by hand. The entries after K4 continue from 17 to 22,
+/// which keeps all values distinct.
 /// </summary>
 public enum INJ : byte
 {
     M1, M1S, M1F, S2, S2F, S2S, S3, S3F, S3S, G4, G4F,
     G4S, G4AF, G4AS, G5AF, G5AS, G5A = 23, K4 = 16, K4S,
-    K4AF, K4AS, K4F, K5, K5A, NO
+    K4AF, K4AS, K4F, K5, K5A, NO = 24
 }
 /// <summary>
 /// The rotation code depends on adjacent values being 45 degrees apart.

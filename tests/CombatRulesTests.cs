@@ -109,14 +109,15 @@ public partial class DungeonTests
         Play();
         Hero.endurance = 30;
         CombatSimulator.lastAttacker = Goblin;
-        Assert.Contains("Удар был поглощен броней.", Log(() => CombatSimulator.deliverDamage(Hero, INJ.G5A)));
+        Assert.Contains("Удар был поглощен броней.", Log(() => CombatSimulator.deliverDamage(Hero, INJ.NO)));
         Assert.Equal(0, Hero.injuryLevel);
+        Assert.Contains("После такого удара обычный человек уже не встанет.", Log(() => CombatSimulator.deliverDamage(Hero, INJ.G5A)));
         CombatSimulator.deliverDamage(Hero, INJ.S3);
-        Assert.Equal(3, Hero.injuryLevel);
+        Assert.Equal(5 + 3, Hero.injuryLevel);
         Assert.Contains("Герой пытается устоять на ногах.", Log(() => CombatSimulator.deliverDamage(Hero, INJ.M1S)));
         Assert.Contains("Герой пытается удержать свое оружие.", Log(() => CombatSimulator.deliverDamage(Hero, INJ.S2F)));
         CombatSimulator.deliverDamage(Hero, INJ.K4);
-        Assert.Equal(3 + 1 + 2 + 4, Hero.injuryLevel);
+        Assert.Equal(5 + 3 + 1 + 2 + 4, Hero.injuryLevel);
         Assert.Contains(Hero, Map.map.units);
 
         Unit goblin = Goblin;

@@ -186,6 +186,11 @@ public partial class DungeonTests
         Play();
         Map.KillUnit(Map.map.units.Last());
         Put(Goblin, 9, 4, DIRECTION.East);
+        // The goblin has had its move; the hero's out-of-order attack leaves him his own.
+        Goblin.lastMove = GameController.turn;
+        GameController.MoveOutOfOrder(Hero);
+        Scene.Do("W", "Alpha2", "Alpha1");
+        Assert.Equal((Hero, GAME_STATE.Movement), (CombatSimulator.lastAttacker, GameController.state));
         Assert.True(AttackUntil(TR.DTA));
         Assert.Equal((GAME_STATE.AiOutOfOrder, Goblin), (GameController.state, GameController.outOfOrder));
         Assert.Contains("Защита: Тебя атакуют!", Scene.Do("wait 0.1"));
