@@ -19,7 +19,7 @@ public class ButtonResearchItem : MonoBehaviour
 			return;
 
 		gfx_image.sprite = Researchs.instance.icons[target.id];
-		txt_name.text = target.name.ToString();
+		txt_name.text = target.name;
 
 		if (sl_progress != null)
 		{

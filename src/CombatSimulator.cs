@@ -100,9 +100,9 @@ public class CombatSimulator : MonoBehaviour {
 		if (injuryDescr.Last().Equals('F')) // Fumble, loss of balance
 			damaged.fumble();
 		if (injuryDescr.First().Equals('K')) // Kill roll
-			damaged.killRoll((int)(injuryDescr[1] - '0'));
+			damaged.killRoll(injuryDescr[1] - '0');
 		
-		damaged.getInjured((int)(injuryDescr[1] - '0'));
+		damaged.getInjured(injuryDescr[1] - '0');
 	}
 
 	private static void generateStrike(Unit attacker, Unit defender, ASPECT weaponAspect=ASPECT.BEST) {

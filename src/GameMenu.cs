@@ -76,9 +76,9 @@ public class GameMenu : MonoBehaviour {
 		dex.text = player.DEX.ToString();
 		sta.text = player.STA.ToString();
 
-		// Injury as a share of endurance, e.g. 3 of 12 shows "25%". The float casts keep integer
+		// Injury as a share of endurance, e.g. 3 of 12 shows "25%". The float cast keeps integer
 		// division from truncating to 0.
-		injuryLevel.text = ((float)player.injuryLevel/ (float)player.endurance * 100).ToString("0") + "%";
+		injuryLevel.text = ((float)player.injuryLevel / player.endurance * 100).ToString("0") + "%";
 		// Fatigue is scaled against 6, so a level of 3 shows "50.0%".
 		fatigueLevel.text = (player.fatigueLevel / 6f * 100).ToString("0.0") + "%";
 		encumberanceLevel.text = (player.encumberanceLevel / 6f * 100).ToString("0") + "%";

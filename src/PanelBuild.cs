@@ -25,7 +25,7 @@ public class PanelBuild : MonoBehaviour
 		foreach (Buildings.Building b in Buildings.instance.default_buildings)
 			if (b.research < 0 || Researchs.instance.researchs[b.research].state == Researchs.State.Finished)
 		{
-				ButtonBuildItem btn = (ButtonBuildItem)Instantiate(button_building_instance);
+				ButtonBuildItem btn = Instantiate(button_building_instance);
 				RectTransform rt = btn.GetComponent<RectTransform>();
 				rt.SetParent(rtCanvas, false);
 				rt.anchoredPosition = new Vector2(0, -count * 75);

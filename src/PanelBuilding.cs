@@ -26,8 +26,8 @@ public class PanelBuilding : MonoBehaviour
 			return;
 
 		gfx_image.sprite = Buildings.instance.icons[target.id];
-		txt_name.text = target.name.ToString();
-		txt_description.text = target.description.ToString();
+		txt_name.text = target.name;
+		txt_description.text = target.description;
 
 		if (sl_progress != null)
 		{

@@ -136,7 +136,7 @@ public class Researchs : MonoBehaviour
 			if (r.state != State.Finished)
 				if (r.research < 0 || instance.researchs[r.research].state == State.Finished) 
 			{
-					ButtonResearchItem btn = (ButtonResearchItem)Instantiate(button_research_instance);
+					ButtonResearchItem btn = Instantiate(button_research_instance);
 					btn.target = r;
 
 					RectTransform rt = btn.GetComponent<RectTransform>();

@@ -70,7 +70,7 @@ public class Story: MonoBehaviour
 		}
 
 		// Any id outside 1 to 5 still spawns a panel, with empty caption and text.
-		PanelMessage panel = (PanelMessage)Instantiate(instance.message_instance);
+		PanelMessage panel = Instantiate(instance.message_instance);
 		panel.GetComponent<RectTransform>().SetParent(instance.message_parent, false);
 		panel.Init(s1, s2);
 	}

@@ -417,14 +417,14 @@ public class Unit : MonoBehaviour {
         if(direction == DIRECTION.NorthWest)
             direction = DIRECTION.West;
         else
-            direction = (DIRECTION)(byte)((byte)direction + 1);
+            direction = (DIRECTION)((byte)direction + 1);
     }
 
     void RotateLeft45(){
         if(direction == DIRECTION.West)
             direction = DIRECTION.NorthWest;
         else
-            direction = (DIRECTION)(byte)((byte)direction - 1);
+            direction = (DIRECTION)((byte)direction - 1);
     }
     #endregion
     #endregion
