@@ -46,7 +46,6 @@ public class CameraFollow : MonoBehaviour {
     Vector3 MousePosition() {
         // The mouse is projected 10 units in front of the main camera to get a world point.
         Vector3 v3 = new Vector3(Input.mousePosition.x, Input.mousePosition.y, 10.0f);
-        v3 = Camera.main.ScreenToWorldPoint(v3);
-        return v3;
+        return Camera.main.ScreenToWorldPoint(v3);
     }
 }

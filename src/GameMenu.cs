@@ -244,8 +244,7 @@ public class GameMenu : MonoBehaviour {
 				aspects += "Колющее+" + w.Point + " ";
 			str += "    Точность: " + w.AttackBonus + "    Бонус к блоку: " + w.DefenseBonus + "    "+handness+"    [ "+aspects+"]";
 		} else if (i.GetType() == typeof(Armor)) {
-		    var x1 = i as Armor;
-            str += "    Материал: " + x1.material.game_name;
+            str += "    Материал: " + (i as Armor).material.game_name;
 		}
         p.transform.GetChild(2).GetComponent<Text>().text = str;
 		p.transform.parent = inventoryAnchor.transform;

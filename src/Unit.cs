@@ -327,10 +327,9 @@ public class Unit : MonoBehaviour {
         if (roll + getPhysicalPenalty() > DEX)
         {
             message += "Его " + equippedWeapon.game_name + " падает на землю.";
-            var x = Chance.rolld100();
             // A d100 above 50 (51 to 100, a 50% chance) drops the weapon in front rather than
             // underfoot.
-            DropItem(equippedWeapon, x > 50 ? true : false);
+            DropItem(equippedWeapon, Chance.rolld100() > 50);
         }
         BattleLog.Log(message, "orange");
     }
