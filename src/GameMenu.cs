@@ -191,8 +191,8 @@ public class GameMenu : MonoBehaviour {
 		foreach (Transform child in inventoryAnchor.transform) {
 			Destroy(child.gameObject);
 		}
-		var p1 = inventoryAnchor.GetComponent<RectTransform>();
-		p1.sizeDelta = new Vector2(p1.sizeDelta.x, 0);
+		var anchorRect = inventoryAnchor.GetComponent<RectTransform>();
+		anchorRect.sizeDelta = new Vector2(anchorRect.sizeDelta.x, 0);
 	}
 
 	/// <summary>
@@ -219,17 +219,17 @@ public class GameMenu : MonoBehaviour {
 
 	private void AddItem(Item i) {
 		itemCount++;
-	    var p = Instantiate(item, inventoryAnchor.transform.position, inventoryAnchor.transform.rotation) as GameObject;
-        var st1 = p.GetComponent<Button>();
-	    var cb1 = st1.colors;
-	    cb1.highlightedColor = new Color(0.902f, 0.576f, 0.902f);
-	    st1.colors = cb1;
+	    var row = Instantiate(item, inventoryAnchor.transform.position, inventoryAnchor.transform.rotation) as GameObject;
+        var button = row.GetComponent<Button>();
+	    var colors = button.colors;
+	    colors.highlightedColor = new Color(0.902f, 0.576f, 0.902f);
+	    button.colors = colors;
 		// Capitalises the first letter of the name for display; this assumes game_name is not
 		// empty.
-		var x = i.game_name.ToCharArray();
-		x[0] = char.ToUpper(x[0]);
-        p.transform.GetChild(0).GetComponent<Text>().text = new string(x);
-		p.transform.GetChild(1).gameObject.SetActive(PlayerController.self.unit.isEquipped(i));
+		var letters = i.game_name.ToCharArray();
+		letters[0] = char.ToUpper(letters[0]);
+        row.transform.GetChild(0).GetComponent<Text>().text = new string(letters);
+		row.transform.GetChild(1).gameObject.SetActive(PlayerController.self.unit.isEquipped(i));
 		string str = "Вес: " + i.weight;
 		// An exact type match is used, so subclasses of Weapon or Armor get only the weight line.
 		if (i.GetType() == typeof(Weapon)) {
@@ -246,17 +246,17 @@ public class GameMenu : MonoBehaviour {
 		} else if (i.GetType() == typeof(Armor)) {
             str += "    Материал: " + (i as Armor).material.game_name;
 		}
-        p.transform.GetChild(2).GetComponent<Text>().text = str;
-		p.transform.parent = inventoryAnchor.transform;
-		var p1 = p.GetComponent<RectTransform>();
-		var p2 = inventoryAnchor.GetComponent<RectTransform>();
+        row.transform.GetChild(2).GetComponent<Text>().text = str;
+		row.transform.parent = inventoryAnchor.transform;
+		var rowRect = row.GetComponent<RectTransform>();
+		var anchorRect = inventoryAnchor.GetComponent<RectTransform>();
 		// Each row grows the content by buttonSize + buttonOffset. The new row is placed so its
 		// top sits one row-height above the new bottom, e.g. with size 30 and offset 5 the second
 		// row lands at y = -40.
-		p2.sizeDelta = new Vector2(p2.sizeDelta.x, p2.sizeDelta.y + buttonSize + buttonOffset);
-		p1.localPosition = new Vector2(10, -(p2.sizeDelta.y - buttonSize));
-		p1.offsetMin = new Vector2(5, p1.offsetMin.y);
-		p1.offsetMax = new Vector2(-5, p1.offsetMax.y);
+		anchorRect.sizeDelta = new Vector2(anchorRect.sizeDelta.x, anchorRect.sizeDelta.y + buttonSize + buttonOffset);
+		rowRect.localPosition = new Vector2(10, -(anchorRect.sizeDelta.y - buttonSize));
+		rowRect.offsetMin = new Vector2(5, rowRect.offsetMin.y);
+		rowRect.offsetMax = new Vector2(-5, rowRect.offsetMax.y);
 	}
 
 	private void SelectNextItem() {
@@ -293,20 +293,20 @@ public class GameMenu : MonoBehaviour {
 		if (x < 0 || x >= inventoryAnchor.transform.childCount)
 			return;
 		selectedButton = inventoryAnchor.transform.GetChild(x);
-	    var p1 = inventoryAnchor.transform.GetChild(x).GetComponent<Button>();
-	    var cb1 = p1.colors;
-	    cb1.disabledColor = new Color(0.902f, 0.576f, 0.902f);
-	    cb1.highlightedColor = new Color(0.902f, 0.576f, 0.902f);
-	    p1.colors = cb1;
+	    var button = inventoryAnchor.transform.GetChild(x).GetComponent<Button>();
+	    var colors = button.colors;
+	    colors.disabledColor = new Color(0.902f, 0.576f, 0.902f);
+	    colors.highlightedColor = new Color(0.902f, 0.576f, 0.902f);
+	    button.colors = colors;
 	}
 
 	private void DeselectButtons() {
 		selectedButton = null;
 		foreach (Transform child in inventoryAnchor.transform) {
-            var st1 = child.GetComponent<Button>();
-            var cb1 = st1.colors;
-            cb1.disabledColor = Color.white;
-            st1.colors = cb1;
+            var button = child.GetComponent<Button>();
+            var colors = button.colors;
+            colors.disabledColor = Color.white;
+            button.colors = colors;
         }
 	}
 

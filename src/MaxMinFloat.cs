@@ -17,14 +17,14 @@ public class MaxMinFloat
     /// <summary>
     /// Fills by Time.deltaTime per frame, scaled by the multiplier, and is clamped to the range.
     /// </summary>
-    public void CooldownReverse(int multiplayer=1)
+    public void CooldownReverse(int multiplier=1)
     {
-        current += multiplayer * Time.deltaTime;
+        current += multiplier * Time.deltaTime;
         Restrict();
     }
-    public void Cooldown(int multiplayer = -1)
+    public void Cooldown(int multiplier = -1)
     {
-        current += multiplayer * Time.deltaTime;
+        current += multiplier * Time.deltaTime;
         Restrict();
     }
 
@@ -33,15 +33,15 @@ public class MaxMinFloat
     /// to min. A multiplier of 0 never fires it. The exact comparisons work because Restrict clamps
     /// to exactly min or max.
     /// </summary>
-    public void CooldownAction(Action someAction, int multiplayer = -1)
+    public void CooldownAction(Action someAction, int multiplier = -1)
     {
-        Cooldown(multiplayer);
-        if (multiplayer < 0 && isMin())
+        Cooldown(multiplier);
+        if (multiplier < 0 && isMin())
         {
             Recharge();
             someAction();
         }
-        else if(multiplayer > 0 && isMax())
+        else if(multiplier > 0 && isMax())
         {
             Reset();
             someAction();
